@@ -378,7 +378,7 @@ namespace AlnoRix
                                         && this.cancel_process == false)
                                     {
                                         string path = folder.FullPath;
-                                        path = path.Replace(sofList.FilePath, "");
+                                        path = path.Replace(sofList.FilePath, "").Replace(Path.DirectorySeparatorChar, '\\');
                                         if (String.IsNullOrEmpty(path))
                                         {
                                             path = sofList.FileName;
@@ -395,7 +395,7 @@ namespace AlnoRix
                                         }
 
 
-                                        string fpath = PathCombine(this.DestinationStoreName, path);
+                                        string fpath = PathCombine(this.DestinationStoreName, path).Replace(Path.DirectorySeparatorChar, '\\');
                                         this.CurrentFolder = InitFolderPathID(fpath, "folder");
 
                                         if (this.CurrentFolder != null && this.cancel_process == false)
