@@ -59,9 +59,7 @@ public class MigrateToGmailTests
 
         OnUiThread(() =>
         {
-            MigrateToGmail form = Start(mailbox, archive);
-            form.Show();
-            Import(form);
+            MigrateToGmail form = Import(Start(mailbox, archive));
             ListView sources = Find<ListView>(form, "objectListView1");
             Assert.Equal("Completed", sources.Items[0].SubItems[2].Text);
             Assert.Equal("Completed", sources.Items[1].SubItems[2].Text);
@@ -91,9 +89,7 @@ public class MigrateToGmailTests
         {
             MigrateToGmail form = Start(source);
             form.treeView.Nodes[0].Nodes[0].Checked = false;
-            form.Show();
-            Import(form);
-            form.Close();
+            Import(form).Close();
         });
 
         Assert.Empty(Messages("unchecked/Inbox"));
@@ -106,13 +102,7 @@ public class MigrateToGmailTests
         string source = Source("demo", "Inbox");
         Mail(source + "/Inbox", "Mail", 31);
 
-        OnUiThread(() =>
-        {
-            MigrateToGmail form = Start(source);
-            form.Show();
-            Import(form);
-            form.Close();
-        });
+        OnUiThread(() => Import(Start(source)).Close());
 
         Assert.Equal(30, Messages("demo/Inbox").Count);
     }
@@ -145,11 +135,14 @@ public class MigrateToGmailTests
         return Program.CreateForm(new[] { "127.0.0.1", Port.ToString(), User, Password }.Concat(sources).ToArray());
     }
 
-    private static void Import(MigrateToGmail form)
+    // Opens the window and runs Import Now to its end.
+    private static MigrateToGmail Import(MigrateToGmail form)
     {
+        form.Show();
         Find<Button>(form, "buttonMigration").PerformClick();
         PumpUntil(() => Find<Label>(form, "toolStripStatusL1").Text == "Gmail or IMAP Account Import process has been completed successfully"
             && Find<Button>(form, "buttonCancel").Text == "Exit");
+        return form;
     }
 
     private static T Find<T>(Form form, string name) where T : Control
