@@ -181,14 +181,17 @@ namespace AlnoRix
             {
                 int a = 0;
                 folderPath = folderPath.Replace("INBOX", "Inbox");
+                string givenPath = folderPath;
                 ImapFolderInfo CreatedFolder = null;
                 bool retry;
                 string path;
 
                 #region create folder
+                this.prefixInbox = false;
                 do
                 {
                     retry = false;
+                    folderPath = givenPath;
                     if (this.prefixInbox == true)
                     {
                         folderPath = "Inbox" + "\\" + folderPath;
@@ -640,6 +643,7 @@ namespace AlnoRix
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
 
                 }
@@ -648,6 +652,7 @@ namespace AlnoRix
             }
             catch
             {
+                throw;
             }
         }
 
@@ -665,22 +670,22 @@ namespace AlnoRix
 
                 try
                 {
-                    if (imapclientservices.CurrentFolder != null && !String.IsNullOrEmpty(imapclientservices.CurrentFolder.Name))
+                    if (this.CurrentFolder != null && !String.IsNullOrEmpty(this.CurrentFolder.Name))
                     {
-                        imapclientservices.AppendMessage(this.imapclientservices.CurrentFolder.Name, fileName);
-                        File.Delete(fileName);
+                        imapclientservices.AppendMessage(this.CurrentFolder.Name, fileName);
                     }
 
                 }
-                catch (Exception)
+                finally
                 {
-
+                    File.Delete(fileName);
                 }
 
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
 
         }

@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Stand-in for the Gmail or IMAP account: Debian's dovecot on 127.0.0.1 with its own config and one empty
-# account, plain login without TLS, maildir with LAYOUT=fs and '/' as the separator.
+# account, plain login without TLS, maildir with LAYOUT=fs and '/' as the separator. Like Gmail with its
+# message size limit, it refuses to append a message of over 1 MB.
 # Usage: stubs/imap-server.sh [PORT [USER [PASSWORD]]]   (defaults: 1143 user@example.com secret)
 set -e
 port=${1:-1143} user=${2:-user@example.com} password=${3:-secret}
@@ -22,6 +23,11 @@ ssl = no
 disable_plaintext_auth = no
 first_valid_uid = 1
 mail_location = maildir:$dir/mail/%u:LAYOUT=fs
+mail_plugins = quota
+plugin {
+  quota = maildir:User quota
+  quota_max_mail_size = 1M
+}
 namespace inbox {
   inbox = yes
   separator = /

@@ -97,6 +97,41 @@ public class MigrateToGmailTests
     }
 
     [Fact]
+    public void ImportKeepsLaterFoldersInPlaceAfterAFolderTheServerRefuses()
+    {
+        string refused = Source("refused", "tmp");
+        string later = Source("later", "Inbox");
+        Mail(later + "/Inbox", "Later", 1);
+
+        OnUiThread(() => Import(Start(refused, later)).Close());
+
+        Assert.Null(Messages("Inbox/Inbox"));
+        Assert.Equal("Later", Messages("later/Inbox").Single().Subject);
+    }
+
+    [Fact]
+    public void ImportCountsNoMessageThatTheServerRefuses()
+    {
+        string source = Source("large", "Inbox");
+        Mail(source + "/Inbox", "Small", 1);
+        using (Email email = new Email(new Sender("sender@example.com", "Sender"), "Large"))
+        {
+            email.BodyText = new string('x', 2000000);
+            email.Save(source + "/Inbox/large.msg");
+        }
+
+        OnUiThread(() =>
+        {
+            MigrateToGmail form = Import(Start(source));
+            ListViewItem row = Find<ListView>(form, "fastObjectListView1").Items[1];
+            Assert.Equal(new[] { "\\Inbox", "2", "1" }, new[] { row.SubItems[0].Text, row.SubItems[1].Text, row.SubItems[2].Text });
+            form.Close();
+        });
+
+        Assert.Equal("Small", Messages("large/Inbox").Single().Subject);
+    }
+
+    [Fact]
     public void DemoImportsAtMostThirtyMessagesAFolder()
     {
         string source = Source("demo", "Inbox");
