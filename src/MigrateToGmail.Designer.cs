@@ -184,7 +184,7 @@ namespace AlnoRix
             this.buttonCancel.TabIndex = 68;
             this.buttonCancel.Text = "Exit";
             this.buttonCancel.UseVisualStyleBackColor = false;
-            this.buttonCancel.Click += new System.EventHandler(this.button2_Click);
+            this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
             // 
             // buttonMigration
             // 
@@ -198,7 +198,7 @@ namespace AlnoRix
             this.buttonMigration.TabIndex = 67;
             this.buttonMigration.Text = "Import Now";
             this.buttonMigration.UseVisualStyleBackColor = false;
-            this.buttonMigration.Click += new System.EventHandler(this.button1_Click);
+            this.buttonMigration.Click += new System.EventHandler(this.buttonMigration_Click);
             // 
             // panel1
             // 

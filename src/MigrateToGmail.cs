@@ -55,7 +55,7 @@ namespace AlnoRix
         }
 
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonCancel_Click(object sender, EventArgs e)
         {
             if (this.buttonCancel.Text == "Cancel")
             {
@@ -68,7 +68,7 @@ namespace AlnoRix
 
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonMigration_Click(object sender, EventArgs e)
         {
             try
             {
