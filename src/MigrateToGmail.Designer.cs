@@ -25,7 +25,7 @@ namespace AlnoRix
             this.olvColumn4 = new BrightIdeasSoftware.OLVColumn();
             this.olvColumn5 = new BrightIdeasSoftware.OLVColumn();
             this.progressBar1 = new System.Windows.Forms.ProgressBar();
-            this.toolStripStatusL1 = new System.Windows.Forms.Label();
+            this.labelStatus = new System.Windows.Forms.Label();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.buttonMigration = new System.Windows.Forms.Button();
             this.panel1 = new System.Windows.Forms.Panel();
@@ -159,18 +159,18 @@ namespace AlnoRix
             this.progressBar1.Size = new System.Drawing.Size(505, 5);
             this.progressBar1.TabIndex = 65;
             // 
-            // toolStripStatusL1
+            // labelStatus
             // 
-            this.toolStripStatusL1.BackColor = System.Drawing.Color.White;
-            this.toolStripStatusL1.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.toolStripStatusL1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.toolStripStatusL1.Location = new System.Drawing.Point(0, 385);
-            this.toolStripStatusL1.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
-            this.toolStripStatusL1.Name = "toolStripStatusL1";
-            this.toolStripStatusL1.Size = new System.Drawing.Size(505, 38);
-            this.toolStripStatusL1.TabIndex = 66;
-            this.toolStripStatusL1.Text = "-------";
-            this.toolStripStatusL1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.labelStatus.BackColor = System.Drawing.Color.White;
+            this.labelStatus.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.labelStatus.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.labelStatus.Location = new System.Drawing.Point(0, 385);
+            this.labelStatus.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.labelStatus.Name = "labelStatus";
+            this.labelStatus.Size = new System.Drawing.Size(505, 38);
+            this.labelStatus.TabIndex = 66;
+            this.labelStatus.Text = "-------";
+            this.labelStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // buttonCancel
             // 
@@ -270,7 +270,7 @@ namespace AlnoRix
             this.ClientSize = new System.Drawing.Size(505, 469);
             this.Controls.Add(this.progressBar1);
             this.Controls.Add(this.panel1);
-            this.Controls.Add(this.toolStripStatusL1);
+            this.Controls.Add(this.labelStatus);
             this.Controls.Add(this.panel3);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "MigrateToGmail";
@@ -297,7 +297,7 @@ namespace AlnoRix
         private BrightIdeasSoftware.OLVColumn olvColumn4;
         private BrightIdeasSoftware.OLVColumn olvColumn5;
         private System.Windows.Forms.ProgressBar progressBar1;
-        private System.Windows.Forms.Label toolStripStatusL1;
+        private System.Windows.Forms.Label labelStatus;
         private System.Windows.Forms.Button buttonCancel;
         private System.Windows.Forms.Button buttonMigration;
         private System.Windows.Forms.Panel panel1;

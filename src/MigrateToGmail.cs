@@ -426,8 +426,8 @@ namespace AlnoRix
                                                     this.buttonMigration.Invoke(new MethodInvoker(() =>
                                                     {
                                                         this.progressBar1.Maximum = counter + 1;
-                                                        this.toolStripStatusL1.Text = "Loading Message";
-                                                        this.toolStripStatusL1.Text = "Loading Message: ( " + path + " )";
+                                                        this.labelStatus.Text = "Loading Message";
+                                                        this.labelStatus.Text = "Loading Message: ( " + path + " )";
                                                         if (tempLog != null)
                                                         {
                                                             fastObjectListView1.AddObject(tempLog);
@@ -440,8 +440,8 @@ namespace AlnoRix
                                                 else
                                                 {
                                                     this.progressBar1.Maximum = counter + 1;
-                                                    this.toolStripStatusL1.Text = "Loading Message";
-                                                    this.toolStripStatusL1.Text = "Loading Message: ( " + path + " )";
+                                                    this.labelStatus.Text = "Loading Message";
+                                                    this.labelStatus.Text = "Loading Message: ( " + path + " )";
                                                     if (tempLog != null)
                                                     {
                                                         fastObjectListView1.AddObject(tempLog);
@@ -489,7 +489,7 @@ namespace AlnoRix
                                                                                 this.progressBar1.Value = i;
                                                                                 if (message.Subject != null)
                                                                                 {
-                                                                                    this.toolStripStatusL1.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                                    this.labelStatus.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
 
                                                                                 }
                                                                                 if (tempLog != null)
@@ -503,7 +503,7 @@ namespace AlnoRix
                                                                         {
                                                                             if (message.Subject != null)
                                                                             {
-                                                                                this.toolStripStatusL1.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                                this.labelStatus.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
                                                                             }
                                                                             if (tempLog != null)
                                                                             {
@@ -586,7 +586,7 @@ namespace AlnoRix
                         {
                             buttonMigration.Enabled = true;
                             this.progressBar1.Value = 0;
-                            this.toolStripStatusL1.Text = "Gmail or IMAP Account Import process has been completed successfully";
+                            this.labelStatus.Text = "Gmail or IMAP Account Import process has been completed successfully";
                         }));
 
 
@@ -595,7 +595,7 @@ namespace AlnoRix
                     {
                         buttonMigration.Enabled = true;
                         this.progressBar1.Value = 0;
-                        this.toolStripStatusL1.Text = "Gmail or IMAP Account Import process has been completed successfully";
+                        this.labelStatus.Text = "Gmail or IMAP Account Import process has been completed successfully";
                     }
                 }
                 catch

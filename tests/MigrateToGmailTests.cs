@@ -175,7 +175,7 @@ public class MigrateToGmailTests
     {
         form.Show();
         Find<Button>(form, "buttonMigration").PerformClick();
-        PumpUntil(() => Find<Label>(form, "toolStripStatusL1").Text == "Gmail or IMAP Account Import process has been completed successfully"
+        PumpUntil(() => Find<Label>(form, "labelStatus").Text == "Gmail or IMAP Account Import process has been completed successfully"
             && Find<Button>(form, "buttonCancel").Text == "Exit");
         return form;
     }
