@@ -251,12 +251,12 @@ namespace AlnoRix
 
                 if (imapclientservices.ExistFolder(folderPath))
                 {
-                    CreatedFolder = (ImapFolderInfo)imapclientservices.GetFolderInfo(folderPath);
+                    CreatedFolder = imapclientservices.GetFolderInfo(folderPath);
                 }
                 else
                 {
                     imapclientservices.CreateFolder(folderPath);
-                    CreatedFolder = (ImapFolderInfo)imapclientservices.GetFolderInfo(folderPath);
+                    CreatedFolder = imapclientservices.GetFolderInfo(folderPath);
                 }
 
                 #endregion
@@ -347,10 +347,9 @@ namespace AlnoRix
             {
                 try
                 {
-                    foreach (var item in sourceFileListData)
+                    foreach (sourceFileList sofList in sourceFileListData)
                     {
 
-                        sourceFileList sofList = (sourceFileList)item;
                         this.SourceOSTPath = sofList.FilePath;
 
                         this.FolderList = sofList.FolderList;
@@ -489,7 +488,7 @@ namespace AlnoRix
                                                                                 this.progressBar1.Value = i;
                                                                                 if (message.Subject != null)
                                                                                 {
-                                                                                    this.labelStatus.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                                    this.labelStatus.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject + " )";
 
                                                                                 }
                                                                                 if (tempLog != null)
@@ -503,7 +502,7 @@ namespace AlnoRix
                                                                         {
                                                                             if (message.Subject != null)
                                                                             {
-                                                                                this.labelStatus.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                                this.labelStatus.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject + " )";
                                                                             }
                                                                             if (tempLog != null)
                                                                             {
@@ -662,9 +661,7 @@ namespace AlnoRix
 
             try
             {
-                string fileName = "";
-                 
-                fileName =  PathCombine(tempPath, GetFormNumber() + ".eml");
+                string fileName = PathCombine(tempPath, GetFormNumber() + ".eml");
 
                 message.Save(fileName, SaveOptions.DefaultEml);
 
