@@ -179,7 +179,7 @@ namespace AlnoRix
         {
             try
             {
-                int a = 0;
+                int retryCount = 0;
                 folderPath = folderPath.Replace("INBOX", "Inbox");
                 string givenPath = folderPath;
                 ImapFolderInfo CreatedFolder = null;
@@ -225,16 +225,16 @@ namespace AlnoRix
                             }
                             catch (Exception)
                             {
-                                if (a <= 5)
+                                if (retryCount <= 5)
                                 {
-                                    a = a + 1;
+                                    retryCount = retryCount + 1;
                                     this.prefixInbox = true;
                                     retry = true;
                                     break;
                                 }
                                 else
                                 {
-                                    a = a + 1;
+                                    retryCount = retryCount + 1;
                                 }
 
                             }
@@ -475,7 +475,7 @@ namespace AlnoRix
                                                                                                            || message.MessageClass.ToLower().Contains("stickynote")
                                                                                                            || message.MessageClass.ToLower().Contains("distlist")))
                                                                         {
-                                                                            ImportOffice365Server(message.MessageClass, message);
+                                                                            ImportToImapServer(message.MessageClass, message);
                                                                         }
 
 
@@ -620,7 +620,7 @@ namespace AlnoRix
         }
 
 
-        private void ImportOffice365Server(string itemType, MapiMessage message)
+        private void ImportToImapServer(string itemType, MapiMessage message)
         {
 
             try
